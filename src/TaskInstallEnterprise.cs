@@ -142,6 +142,7 @@ namespace Sage.STO.DataMgmtConfigurationHubTasks
                             _display = false;
                             retv = true;
                         }
+                        ep.Dispose();
                     }
                     else
                     {
